@@ -1,45 +1,45 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using GoogleMobileAds;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The host's loop: builds the scene, then plays a short session as a player would, one step and
-// one frame at a time, printing the game's state after each, until the game quits. PlayerPrefs go
-// to PlayerPrefs.txt in the working directory, so a second run goes on from the saved progress.
+// The host's part: builds the scene, then plays a short session as a player would, a frame after
+// each step, printing the game's state. PlayerPrefs go to PlayerPrefs.txt in the working directory,
+// so a second run goes on from the saved progress.
 var escena = new Scene();
 var general = escena.general;
-var pasos = new List<(string nombre, Action accion)>
+Paso("Start on the main menu");
+escena.AbrirMenuNiveles();
+Paso("Level menu opened");
+escena.Jugar(1);
+Paso("Level 1 button pressed");
+for (int nivel = 1; nivel <= 3; nivel++)
 {
-    ("Start on the main menu", () => { }),
-    ("Level menu opened", escena.AbrirMenuNiveles),
-    ("Level 1 button pressed", () => escena.Jugar(1)),
-};
-for (int n = 1; n <= 3; n++)
-{
-    int nivel = n;
-    pasos.Add(("Goal of level " + nivel + " reached", () => escena.Llegar(nivel)));
-    pasos.Add(("Two seconds later", () => Scene.Esperar(2)));
+    escena.Llegar(nivel);
+    Paso("Goal of level " + nivel + " reached");
+    Scene.Esperar(2);
+    Paso("Two seconds later");
 }
-pasos.Add(("Spikes hit on level 4", () => escena.Chocar(4, escena.Espinas(4))));
-pasos.Add(("Two seconds later", () => Scene.Esperar(2)));
-pasos.Add(("Escape pressed", () => Input.keysDown.Add(KeyCode.Escape)));
-pasos.Add(("Exit dialog closed with CambiarFalse", () =>
-{
-    general.CambiarFalse();
-    general.MenuExit.gameObject.SetActive(false);
-}));
-pasos.Add(("Link opened with abrir_url", () => general.abrir_url("https://example.com/")));
-pasos.Add(("Exit pressed", general.Exit));
+escena.Chocar(4, escena.Espinas(4));
+Paso("Spikes hit on level 4");
+Scene.Esperar(2);
+Paso("Two seconds later");
+Input.keysDown.Add(KeyCode.Escape);
+Paso("Escape pressed");
+general.CambiarFalse();
+general.MenuExit.gameObject.SetActive(false);
+Paso("Exit dialog closed with CambiarFalse");
+general.abrir_url("https://example.com/");
+Paso("Link opened with abrir_url");
+general.Exit();
+Console.WriteLine("Exit pressed: " + (Application.isQuitting ? "the application quits" : "still running"));
 
-for (int i = 0; !Application.isQuitting; i++)
+void Paso(string nombre)
 {
-    pasos[i].accion();
     Engine.Frame(0.1f);
-    Console.WriteLine(pasos[i].nombre + ": " + Estado());
+    Console.WriteLine(nombre + ": " + Estado());
 }
-Console.WriteLine("The application quit.");
 
 string Estado()
 {

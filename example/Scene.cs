@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The host's part: builds, with blank objects, the scene that ManagerGeneral and ManagerNivel
-/// expect, and does what its buttons and physics would do.
-/// </summary>
+/// <summary>The host's part: the scene the scripts expect, in blank objects, and what its buttons and physics do.</summary>
 public class Scene
 {
     public readonly ManagerGeneral general;
@@ -15,21 +12,22 @@ public class Scene
         var canvas = new GameObject("Canvas");
         canvas.SetActive(false);
         general = canvas.AddComponent<ManagerGeneral>();
-        general.MenuPrincipal = Hijo(canvas.transform, "MenuPrincipal");
-        general.MenuNiveles = MenuDeNiveles(canvas.transform, "MenuNiveles");
-        general.MenuNiveles2 = MenuDeNiveles(canvas.transform, "MenuNiveles2");
-        general.MenuNiveles3 = MenuDeNiveles(canvas.transform, "MenuNiveles3");
-        general.MenuCreditos = Hijo(canvas.transform, "MenuCreditos", false);
-        general.MenuExit = Hijo(canvas.transform, "MenuExit", false);
-        general.Musica = Hijo(canvas.transform, "Musica");
+        var raiz = canvas.transform;
+        general.MenuPrincipal = Hijo(raiz, "MenuPrincipal");
+        general.MenuNiveles = MenuDeNiveles(raiz, "MenuNiveles");
+        general.MenuNiveles2 = MenuDeNiveles(raiz, "MenuNiveles2");
+        general.MenuNiveles3 = MenuDeNiveles(raiz, "MenuNiveles3");
+        general.MenuCreditos = Hijo(raiz, "MenuCreditos", false);
+        general.MenuExit = Hijo(raiz, "MenuExit", false);
+        general.Musica = Hijo(raiz, "Musica");
         general.Musica.gameObject.AddComponent<AudioSource>();
-        general.Efectos = Hijo(canvas.transform, "Efectos");
+        general.Efectos = Hijo(raiz, "Efectos");
         general.Efectos.gameObject.AddComponent<AudioSource>();
-        general.Deaths = Hijo(canvas.transform, "Deaths");
+        general.Deaths = Hijo(raiz, "Deaths");
         Hijo(general.Deaths, "Texto").gameObject.AddComponent<Text>();
-        general.Win = Hijo(canvas.transform, "Win", false);
-        general.Lose = Hijo(canvas.transform, "Lose", false);
-        general.Niveles = Hijo(canvas.transform, "Niveles");
+        general.Win = Hijo(raiz, "Win", false);
+        general.Lose = Hijo(raiz, "Lose", false);
+        general.Niveles = Hijo(raiz, "Niveles");
         for (int i = 0; i <= 31; i++)
         {
             var nivel = Hijo(general.Niveles, "Nivel" + i, false);
@@ -38,11 +36,11 @@ public class Scene
             globo.AddComponent<Rigidbody2D>();
             var manager = globo.AddComponent<ManagerNivel>();
             manager.nivel = i;
-            manager.meta = Hijo(nivel, "Meta", true, "meta", 0, 100);
-            manager.puntoMeta1 = Hijo(nivel, "puntoMeta1", true, "Untagged", 30, 40);
-            manager.puntoMeta2 = Hijo(nivel, "puntoMeta2", true, "Untagged", -30, 40);
-            manager.puntoMeta3 = Hijo(nivel, "puntoMeta3", true, "Untagged", 0, 60);
-            Hijo(nivel, "Espinas", true, "espinas");
+            manager.meta = Hijo(nivel, "Meta", tag: "meta", y: 100);
+            manager.puntoMeta1 = Hijo(nivel, "puntoMeta1", x: 30, y: 40);
+            manager.puntoMeta2 = Hijo(nivel, "puntoMeta2", x: -30, y: 40);
+            manager.puntoMeta3 = Hijo(nivel, "puntoMeta3", y: 60);
+            Hijo(nivel, "Espinas", tag: "espinas");
         }
         canvas.SetActive(true);
     }
@@ -106,7 +104,6 @@ public class Scene
         Globo(nivel).gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = otro.gameObject });
     }
 
-    /// <summary>Frames of a tenth of a second, for so many seconds.</summary>
     public static void Esperar(float segundos)
     {
         for (int frame = 0; frame < segundos * 10; frame++) Engine.Frame(0.1f);

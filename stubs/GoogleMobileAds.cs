@@ -1,6 +1,5 @@
-// Stand-in for the mobile ads plugin and its ad service, which can't be had here: no network, no
-// ad is fetched or drawn. An interstitial "shown" is one line on the console and one more in the
-// count.
+// Stand-in for the mobile ads plugin and its ad service, which can't be had here: no network; an
+// interstitial shown is a line on the console and one more in the count.
 using System;
 using GoogleMobileAds.Api;
 using GoogleMobileAds.Common;

@@ -51,15 +51,14 @@ namespace UnityEngine
 
         void Enable()
         {
-            foreach (var behaviour in components.OfType<MonoBehaviour>().ToList()) behaviour.Enable();
-            foreach (var child in transform.children.ToList())
-                if (child.gameObject.activeSelf) child.gameObject.Enable();
+            foreach (var behaviour in components.OfType<MonoBehaviour>()) behaviour.Enable();
+            foreach (var child in transform.children.Where(child => child.gameObject.activeSelf)) child.gameObject.Enable();
         }
 
         /// <summary>Calls methodName on each script of this object, as the host delivers a collision.</summary>
         public void SendMessage(string methodName, object value)
         {
-            foreach (var behaviour in components.OfType<MonoBehaviour>().ToList()) behaviour.Call(methodName, value);
+            foreach (var behaviour in components.OfType<MonoBehaviour>()) behaviour.Call(methodName, value);
         }
     }
 
@@ -78,9 +77,8 @@ namespace UnityEngine
 
         public void SetParent(Transform newParent)
         {
-            parent?.children.Remove(this);
             parent = newParent;
-            newParent?.children.Add(this);
+            newParent.children.Add(this);
         }
 
         public Transform GetChild(int index) => children[index];
@@ -134,8 +132,7 @@ namespace UnityEngine
                 behaviour.started = true;
                 behaviour.Call("Start");
             }
-            foreach (var behaviour in Active().ToList())
-                if (behaviour.gameObject.activeInHierarchy) behaviour.Call("Update");
+            foreach (var behaviour in Active().ToList()) behaviour.Call("Update");
             var due = waiting.Where(w => w.frame < frame && w.until <= time).ToList();
             waiting.RemoveAll(due.Contains);
             foreach (var w in due) Resume(w.routine);
@@ -176,10 +173,8 @@ namespace UnityEngine
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             float dx = target.x - current.x, dy = target.y - current.y, dz = target.z - current.z;
-            float distance = (float)Math.Sqrt(dx * dx + dy * dy + dz * dz);
-            if (distance <= maxDistanceDelta) return target;
-            float step = maxDistanceDelta / distance;
-            return new Vector3(current.x + dx * step, current.y + dy * step, current.z + dz * step);
+            float step = maxDistanceDelta / (float)Math.Sqrt(dx * dx + dy * dy + dz * dz);
+            return step >= 1 ? target : new Vector3(current.x + dx * step, current.y + dy * step, current.z + dz * step);
         }
     }
 
