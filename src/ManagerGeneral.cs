@@ -52,8 +52,8 @@ public class ManagerGeneral : MonoBehaviour
     /// Countdowns to the next interstitial: one ad after 3 wins or 5 losses, and any ad resets
     /// both.
     /// </summary>
-    int instersticial = 3;
-    int instersticial2 = 5;
+    int intersticialVictorias = 3;
+    int intersticialDerrotas = 5;
 
     private void Awake()
     {
@@ -239,22 +239,22 @@ public class ManagerGeneral : MonoBehaviour
     {
         if (num == 0)
         {
-            instersticial--;
-            if (instersticial <= 0)
+            intersticialVictorias--;
+            if (intersticialVictorias <= 0)
             {
                 EasyGoogleMobileAds.GetInterstitialManager().ShowInterstitial();
-                instersticial = 3;
-                instersticial2 = 5;
+                intersticialVictorias = 3;
+                intersticialDerrotas = 5;
             }
         }
         else if (num == 1)
         {
-            instersticial2--;
-            if (instersticial2 <= 0)
+            intersticialDerrotas--;
+            if (intersticialDerrotas <= 0)
             {
                 EasyGoogleMobileAds.GetInterstitialManager().ShowInterstitial();
-                instersticial = 3;
-                instersticial2 = 5;
+                intersticialVictorias = 3;
+                intersticialDerrotas = 5;
             }
         }
     }
