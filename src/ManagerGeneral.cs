@@ -46,7 +46,7 @@ public class ManagerGeneral : MonoBehaviour
     public static AudioSource audiosourceMusica;
     public static AudioSource audiosourceEfecto;
 
-    bool help = false;
+    bool musicaIniciada = false;
 
     /// <summary>
     /// Countdowns to the next interstitial: one ad after 3 wins or 5 losses, and any ad resets
@@ -66,7 +66,7 @@ public class ManagerGeneral : MonoBehaviour
         derrota = false;
         victoria = false;
 
-        help = false;
+        musicaIniciada = false;
 
         txtdeaths = Deaths.GetChild(0).gameObject.GetComponent<Text>();
 
@@ -123,7 +123,7 @@ public class ManagerGeneral : MonoBehaviour
         {
             Deaths.gameObject.SetActive(false);
             audiosourceMusica.Stop();
-            help = false;
+            musicaIniciada = false;
         }
         else
         {
@@ -135,10 +135,10 @@ public class ManagerGeneral : MonoBehaviour
             Deaths.gameObject.SetActive(false);
         }
 
-        if (MenuNiveles.gameObject.activeSelf && !help)
+        if (MenuNiveles.gameObject.activeSelf && !musicaIniciada)
         {
             audiosourceMusica.Play();
-            help = true;
+            musicaIniciada = true;
         }
 
         if (Input.GetKeyDown(KeyCode.Escape))

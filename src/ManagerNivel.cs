@@ -23,7 +23,7 @@ public class ManagerNivel : MonoBehaviour {
 
     Rigidbody2D rigidbody2dGlobo;
 
-    bool help = false;
+    bool pulsado = false;
 
     int metas;
 
@@ -41,7 +41,7 @@ public class ManagerNivel : MonoBehaviour {
     void Start()
     {
         metas = 0;
-        help = false;
+        pulsado = false;
         animatorGlobo.SetBool("revento", false);
         collision = false;
         transform.position = posGlobo;
@@ -78,7 +78,7 @@ public class ManagerNivel : MonoBehaviour {
                     if (touch.fingerId == 0)
                     {
                         rigidbody2dGlobo.gravityScale = 0;
-                        help = true;
+                        pulsado = true;
                         // Screen pixel positions are used as world targets, so this only lines up
                         // if world units match screen pixels.
                         objetivo = touch.position;
@@ -89,14 +89,14 @@ public class ManagerNivel : MonoBehaviour {
                 if (Input.GetMouseButton(0))
                 {
                     rigidbody2dGlobo.gravityScale = 0;
-                    help = true;
+                    pulsado = true;
                     objetivo = Input.mousePosition;
                     transform.position = Vector3.MoveTowards(transform.position, objetivo, 60 * Time.deltaTime);
                 }
 
-                // help is never cleared here, so after the first press the body stays
+                // pulsado is never cleared here, so after the first press the body stays
                 // non-kinematic under gravity 2 until the level restarts.
-                if (!help)
+                if (!pulsado)
                 {
                     rigidbody2dGlobo.isKinematic = true;
                 }
