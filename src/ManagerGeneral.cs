@@ -227,9 +227,9 @@ public class ManagerGeneral : MonoBehaviour
         exitbool = false;
     }
 
-    public void abrir_url(string hola)
+    public void abrir_url(string url)
     {
-        Application.OpenURL(hola);
+        Application.OpenURL(url);
     }
 
     /// <summary>
