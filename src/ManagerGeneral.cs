@@ -103,7 +103,7 @@ public class ManagerGeneral : MonoBehaviour
 
         // Update runs every frame while the flags stay set, so without the checkGameOver latch a
         // new coroutine would start each frame.
-        if ((derrota || victoria))
+        if (derrota || victoria)
         {
             if (!checkGameOver)
             {
